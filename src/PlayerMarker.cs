@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class PlayerMarker : MonoBehaviour 
+{
+    public GameObject Player;
+
+	// Use this for initialization
+	void Start ()
+    {
+ 
+	}
+	
+	// Update is called once per frame
+	void Update () 
+    {
+        // Keeps the marker 5 units toward the camera side of the player on z so it draws in front.
+        Vector3 pos = Player.transform.position + new Vector3(0f, 0f, -5f);
+        transform.position = pos;
+	}
+}
