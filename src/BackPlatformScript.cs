@@ -26,7 +26,6 @@ public class BackPlatformScript : MonoBehaviour {
         front = transform.FindChild("Front");
         platform = transform.FindChild("Platform");
 
-        // nextPush is always reset to the current time, so pushCooldown never delays movement.
         nextPush = Time.time;
 	}
 	
@@ -52,7 +51,7 @@ public class BackPlatformScript : MonoBehaviour {
                     active = false;
                 }
 
-                nextPush = Time.time;
+                nextPush = Time.time + pushCooldown;
             }
             if (!direction && Vector3.Distance(platform.position, back.position) < 0.1f) {
                 direction = true;
@@ -61,7 +60,7 @@ public class BackPlatformScript : MonoBehaviour {
                     active = false;
                 }
 
-                nextPush = Time.time;
+                nextPush = Time.time + pushCooldown;
             }
         }
 	}

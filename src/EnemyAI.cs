@@ -114,8 +114,7 @@ public class EnemyAI : MonoBehaviour {
 
 	        health--;
 
-	        // A hit slows for one second, regardless of slowDuration.
-	        slowedTimer = Time.time + 1;
+	        slowedTimer = Time.time + slowDuration;
 	        speed = slowedSpeed;
 
 	        if (health <= 0) {

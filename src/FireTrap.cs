@@ -16,9 +16,7 @@ public class FireTrap : MonoBehaviour
 	void Start () 
     {
         BoxCollider bc = collider as BoxCollider;
-        // The trigger box extends range units along negative x from the trap, whatever
-        // isFiringLeft is.
-        bc.center = new Vector3((range / 2)*-1, 0, 0);
+        bc.center = new Vector3((range / 2) * (isFiringLeft ? -1 : 1), 0, 0);
         bc.size = new Vector3(range, 1.0f, 1.0f);
 
         myRoom = gameObject.transform.parent.gameObject;

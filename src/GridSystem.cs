@@ -61,6 +61,7 @@ public class GridSystem : MonoBehaviour
         //find and get game objects
         _rooms = GameObject.FindGameObjectsWithTag("Room");        
 		_lights = FindObjectsOfType<Light>();
+		foreach (AutoScaleUV uv in FindObjectsOfType<AutoScaleUV>()) uv.Init(_uvTileX, _uvTileY);
 
         _gameUI = GameObject.FindGameObjectWithTag("GameUI");
 

@@ -196,11 +196,9 @@ public class GridSystemRoom : MonoBehaviour
                                              Input.mousePosition.y, 0);
             DisconnectDortals();
             _gridMultiSelect.clickWasHandled();
+            _isBeingDragged = true;
+            _isConnectedByDortal = false;
         }
-        // These two flags are set even when the drag guard fails, so a click outside grid view
-        // still clears the dortal link.
-        _isBeingDragged = true;
-        _isConnectedByDortal = false;
     }
 
     void OnMouseDrag()
@@ -251,13 +249,12 @@ public class GridSystemRoom : MonoBehaviour
                 gameObject.transform.position = curPosition;
             }
 
-            // Lowering the room comes before the collision fallback, so _previousPosition,
-            // recorded at drag depth, overrides the lowered position when colliding.
-            gameObject.transform.position += _jumpBackVec;
-            rigidbody.constraints = RigidbodyConstraints.FreezeAll;
+            // The collision fallback comes first, since _previousPosition was recorded at drag depth.
             if (_isColliding) {
                 transform.position = _previousPosition;
             }
+            gameObject.transform.position += _jumpBackVec;
+            rigidbody.constraints = RigidbodyConstraints.FreezeAll;
 
             // Placement has to be settled before the dortal check, because the check may then move
             // the room to line up the portals.
@@ -492,16 +489,16 @@ public class GridSystemRoom : MonoBehaviour
     }
     public Bounds FindBounds() {
         Vector3 center = Vector3.zero;
+        int rendered = 0;
         foreach (Transform child in gameObject.transform) {
             if (child.gameObject.renderer) {
                 center += child.gameObject.renderer.bounds.center;
+                rendered++;
             }
         }
 
-        // The sum covers only children that have renderers but is divided by the count of all
-        // children, so non-rendering children pull the centre toward the origin. With no children
-        // the result is a division by zero.
-        center /= gameObject.transform.childCount;
+        // With no rendered children the result is a division by zero.
+        center /= rendered;
         Bounds bounds = new Bounds(center, Vector3.zero);
 
         foreach (Transform child in gameObject.transform) {

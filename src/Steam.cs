@@ -23,7 +23,7 @@ public class Steam : MonoBehaviour
     {
         if(col.tag == "Player")
         {
-            col.GetComponent<PlayerController>().RideSteam();
+            col.GetComponent<PlayerSteamHandler>().RideSteam();
         }
     }
 }
