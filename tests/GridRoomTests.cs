@@ -1,0 +1,181 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// The rooms in the grid view: Room1 (active) at x=0 and Room2 at x=20 joined by their dortals,
+// plus n waiting rooms W0.. (the last `locked` of them locked); rows start at (-86,-73|69,15).
+public class GridRoomTests : SceneTest
+{
+    static GridSystemRoom R(GameObject g) { return g.GetComponent<GridSystemRoom>(); }
+    static Vector3 V(float x, float y, float z = 0) { return new Vector3(x, y, z); }
+    static void At(Vector3 e, GameObject g) { Assert.True(g.activeSelf && (g.transform.position - e).magnitude < 1, g.name + " at " + g.transform.position); }
+
+    GameObject[] Open(int n = 0, int locked = 0, bool staff = true)
+    {
+        Level.Build();
+        player = Level.Player;
+        var rooms = new List<GameObject>(Level.Rooms);
+        for (int i = 0; i < n; i++)
+        {
+            GameObject r = Obj("W" + i, V(0, 40 + 30 * i), "Room"), f = Obj("F", V(0, 40 + 30 * i), null, r);
+            f.transform.localScale = V(10, 10, 1);
+            f.AddComponent<BoxCollider>();
+            f.AddComponent<MeshRenderer>();
+            Obj("C", f.transform.position, "RoomCoverPlane", r).AddComponent<MeshRenderer>();
+            rooms.Add(r);
+        }
+        Level.GridSystem._enabledRooms = rooms.GetRange(0, rooms.Count - locked).ToArray();
+        SceneRunner.Step();
+        if (staff) player.transform.position = V(3, 1);
+        SceneRunner.Step();
+        Hold("GridView", 1);
+        SceneRunner.Step();
+        return rooms.ToArray();
+    }
+
+    static void Mouse(Vector3 world, bool held, int frames = 1)
+    {
+        SceneRunner.SetMouse(Camera.main.WorldToScreenPoint(world), held);
+        SceneRunner.Step(frames);
+    }
+
+    static void Drag(GameObject r, Vector3 to)
+    {
+        Mouse(r.transform.position - V(0, .5f), true);
+        Mouse(to, true);
+        Mouse(to, false);
+    }
+
+    // World y 0, 80, -80 are 50%, 90%, 10% of the screen's height; Room1 is the active room.
+    [Theory]
+    [InlineData(1, 0, -117, 0, 0, 1)]
+    [InlineData(1, 80, -86, 69, 15, .3f)]
+    [InlineData(1, -80, -86, -73, 15, .3f)]
+    [InlineData(0, -80, 0, 0, 0, 1)]
+    public void DropHeightPlacesOrQueuesTheRoom(int room, float y, float ex, float ey, float ez, float scale)
+    {
+        GameObject r = Open()[room];
+        Drag(r, V(-117, y));
+        At(V(ex, ey, ez), r);
+        Assert.Equal(scale, r.transform.localScale.x, 1);
+        Assert.Equal(scale == 1, R(r).isRoomPlaced());
+    }
+
+    [Theory]
+    [InlineData(false, true)]
+    [InlineData(true, false)]
+    public void NoDragWithoutStaffOrOutsideTheView(bool staff, bool view)
+    {
+        GameObject r = Open(0, 0, staff)[1];
+        if (!view) Hold("GridView", 1);
+        Drag(r, r.transform.position + V(-30, -20));
+        At(V(20, 0), r);
+    }
+
+    [Fact]
+    public void DropOntoPlacedRoomShakesBack()
+    {
+        GameObject r = Open()[1];
+        Drag(r, V(0, -.5f));
+        SceneRunner.Step();
+        Vector3 p = r.transform.position;
+        Assert.True(p.x != 20 && (p - V(20, 0, 2)).magnitude < 1.5f, "shaking at " + p);
+        SceneRunner.Step(40);
+        Assert.True(r.transform.position.x == 20 && r.transform.position.y == 0);
+    }
+
+    [Fact]
+    public void HoverGrowsAndLeavingShrinksAWaitingRoom()
+    {
+        GameObject w = Open(1)[2];
+        Mouse(w.transform.position, false, 30);
+        float grown = w.transform.localScale.x;
+        Mouse(V(-120, 0), false, 60);
+        Assert.True(grown > .55f && w.transform.localScale.x < .32f, grown + " " + w.transform.localScale.x);
+    }
+
+    // A box from corner (sx,sy) to the opposite one crosses Room1 and W0's row slot, not Room2.
+    [Theory]
+    [InlineData(-1, 1)]
+    [InlineData(1, 1)]
+    [InlineData(-1, -1)]
+    [InlineData(1, -1)]
+    public void BoxSelectMovesThePlacedRoomsItCrosses(int sx, int sy)
+    {
+        GameObject[] rs = Open(1);
+        Vector3 end = V(sx > 0 ? -100 : 5, sy > 0 ? -80 : 20);
+        Mouse(V(sx < 0 ? -100 : 5, sy < 0 ? -80 : 20), true);
+        Mouse(end, false);
+        Mouse(end + V(2, 0), false);
+        At(V(2, 0), rs[0]);
+        At(V(-86, -73, 15), rs[2]);
+        Mouse(end + V(2, 0), true);
+        Mouse(end, false);
+        Assert.True(rs[0].transform.position == Vector3.zero && R(rs[0]).isConnectedByDortal());
+        At(V(20, 0), rs[1]);
+    }
+
+    [Fact]
+    public void ARoomTakingTheClickStartsNoBox()
+    {
+        GameObject[] rs = Open();
+        Drag(rs[1], V(-40, -20));
+        Mouse(V(-30, -20), false);
+        Assert.True(rs[0].transform.position == Vector3.zero);
+    }
+
+    [Fact]
+    public void WaitingRoomsFillSixtyPercentOfTheArrowDistance()
+    {
+        GameObject[] rs = Open(8);
+        for (int i = 0; i < 7; i++) At(V(-86 + 20 * i, -73, 15), rs[i + 2]);
+        Assert.False(rs[9].activeSelf);
+    }
+
+    [Theory]
+    [InlineData(-117, 0, -117, 0, 2)]
+    [InlineData(0, -.5f, -66, -73, 15)]
+    public void DroppedWaitingRoomLeavesItsRowUnlessItOverlaps(float x, float y, float ex, float ey, float ez)
+    {
+        GameObject[] rs = Open(2);
+        Drag(rs[2], V(x, y));
+        SceneRunner.Step(2);
+        At(V(ex, ey, ez), rs[2]);
+        Assert.Equal(ez < 5 ? 1 : .3f, rs[2].transform.localScale.x, 3);
+        At(V(-86, -73, 15), rs[3]);
+    }
+
+    [Fact]
+    public void ARoomUnlockedByAChestJoinsItsRow()
+    {
+        GameObject w = Open(1, 1)[2];
+        Hold("GridView", 1);
+        KeyChest c = Obj("Chest", player.transform.position).AddComponent<KeyChest>();
+        c._roomsToUnlock = new[] { w };
+        c._chestOpenParticles = SceneRunner.Prefab(new GameObject("P"));
+        SceneRunner.Step(2);
+        SceneRunner.SetKey(KeyCode.E, true);
+        SceneRunner.Step(3);
+        Hold("GridView", 1);
+        SceneRunner.Step();
+        At(V(-86, -73, 15), w);
+    }
+
+    [Fact]
+    public void PagingTheBottomRowLeavesTheTopRowAndOneRoom()
+    {
+        GameObject[] rs = Open(3);
+        Drag(rs[2], V(-117, 80));
+        // Two clicks on the bottom row's left arrow.
+        for (int i = 0; i < 2; i++)
+        {
+            SceneRunner.SetMouse(V(96, 81), true);
+            SceneRunner.Step();
+            SceneRunner.SetMouse(V(96, 81), false);
+            SceneRunner.Step();
+        }
+        At(V(-86, 69, 15), rs[2]);
+        Assert.False(rs[3].activeSelf);
+        At(V(-86, -73, 15), rs[4]);
+    }
+}
