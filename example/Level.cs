@@ -33,10 +33,13 @@ public static class Level
         model.transform.localPosition = Vector3.zero;
         model.AddComponent<Animator>();
 
-        GameObject cam = new GameObject("Main Camera");
+        // CameraScript moves the rig; CameraShake shakes the camera within it.
+        GameObject rig = new GameObject("Main Camera");
+        rig.AddComponent<CameraScript>().player = Player;
+        GameObject cam = new GameObject("Camera");
         cam.tag = "MainCamera";
+        cam.transform.parent = rig.transform;
         GameCamera = cam.AddComponent<Camera>();
-        cam.AddComponent<CameraScript>().player = Player;
         cam.AddComponent<CameraShake>().cam = GameCamera;
 
         GameObject gridCam = new GameObject("GridCamera");

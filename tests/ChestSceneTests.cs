@@ -54,7 +54,7 @@ public class ChestSceneTests : SceneTest
         var o = new GameObject[5];
         for (int i = 0; i < 5; i++) (o[i] = new GameObject()).AddComponent<ParticleSystem>();
         (c._prison, c._lightOne, c._lightTwo, c._lightThree, c._lightBurst, c._player, c._mainCamera, c._UIObject, c._UIGemObject, c._GridSettings) =
-            (o[0], o[1], o[2], o[3], o[4], player, Camera.main.gameObject, GameObject.Find("GameUI"), new GameObject(), GameObject.Find("GridSettings"));
+            (o[0], o[1], o[2], o[3], o[4], player, GameObject.Find("Main Camera"), GameObject.Find("GameUI"), new GameObject(), GameObject.Find("GridSettings"));
         Step();
         return c;
     }
@@ -66,7 +66,7 @@ public class ChestSceneTests : SceneTest
     {
         CrystalScene c = Scene(true);
         var input = player.GetComponent<WizardInputController>();
-        var cam = Camera.main.GetComponent<CameraScript>();
+        var cam = c._mainCamera.GetComponent<CameraScript>();
         GameObject[] l = { c._lightOne, c._lightTwo, c._lightThree };
         Assert.False(input.enabled || cam.enabled || c._UIObject.activeSelf || c._GridSettings.activeSelf);
         Assert.Equal(V(0, 2.5f, -2), cam.transform.position);

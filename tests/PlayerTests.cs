@@ -49,7 +49,7 @@ public class PlayerTests : SceneTest
         player.transform.position = bat.transform.position;
         SceneRunner.Step(2);
         Assert.Equal(4, P<HealthManager>().health);
-        Assert.True(Level.GameCamera.transform.position.magnitude < 1);
+        Assert.True(Level.GameCamera.transform.localPosition != Vector3.zero);
         SceneRunner.Step(250);
         Assert.Equal(5, P<HealthManager>().health);
         Assert.True(At == new Vector3(-6, 1, 0));

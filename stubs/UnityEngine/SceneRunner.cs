@@ -85,6 +85,7 @@ namespace UnityEngine
             Input.mousePosition = Vector3.zero;
             Input.mouseHeld = Input.mousePrev = false;
             SetScreen(960, 600);
+            Random.seed = 0;
             frame = 0;
         }
 
