@@ -11,7 +11,6 @@ namespace UnityEngine
         string state = "Idle";
 
         public void SetTrigger(string name) => bools[name] = true;
-        public void ResetTrigger(string name) => bools.Remove(name);
         public void SetBool(string name, bool value) => bools[name] = value;
         public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
         public void SetFloat(string name, float value) => floats[name] = value;
@@ -54,8 +53,7 @@ namespace UnityEngine
     {
         public bool enableEmission = true;
         public float emissionRate = 10f;
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
+        public void Play() { }
     }
 
     public enum LightType { Directional, Point }
