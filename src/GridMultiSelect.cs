@@ -83,7 +83,7 @@ public class GridMultiSelect : MonoBehaviour {
 
                 foreach (var room in _rooms){
                     if (room.GetComponent<GridSystemRoom>().isRoomPlaced() && room.GetComponent<GridSystemRoom>().isUnlocked()){
-                        Bounds move1 = room.GetComponent<GridSystemRoom>().getBounds();
+                        Bounds move1 = room.GetComponent<GridSystemRoom>().FindBounds();
                         Rect rect2 = BoundsToScreenRect(move1);
                         if (Intersect(rect1, rect2)){                            
                             _movingRooms.Add(room);

@@ -14,9 +14,9 @@ public class PlayerDraggable : MonoBehaviour {
     void Update() {
         if (!Input.GetButton("Action")) {
             _dragged = null;
-        } else if (_dragged == null || Vector3.Distance(_dragged.position, transform.position) > reach) {
-            // Grab the nearest Draggable within reach, keeping its x offset from the player.
-            _dragged = null;
+        } else if (_dragged == null) {
+            // Grab the nearest Draggable within reach, keeping its x offset from the player while
+            // Action is held.
             float nearest = reach;
             foreach (GameObject go in GameObject.FindGameObjectsWithTag("Draggable")) {
                 float d = Vector3.Distance(go.transform.position, transform.position);

@@ -115,6 +115,24 @@ public class GridRoomTests : SceneTest
         At(V(20, 0), rs[1]);
     }
 
+    // A box over the spot a room was dragged from selects nothing; one over its new spot takes it.
+    [Fact]
+    public void BoxSelectFindsADraggedRoomWhereItIsNow()
+    {
+        GameObject r = Open()[1];
+        Drag(r, V(80, 30));
+        Vector3 p = r.transform.position;
+        Assert.True(R(r).isRoomPlaced() && p.x > 70);
+        Mouse(V(12, -10), true);
+        Mouse(V(28, 10), false);
+        Mouse(V(58, 10), false);
+        Assert.True(r.transform.position == p);
+        Mouse(V(60, 10), true);
+        Mouse(V(100, 50), false);
+        Mouse(V(102, 50), false);
+        At(p + V(2, 0), r);
+    }
+
     [Fact]
     public void ARoomTakingTheClickStartsNoBox()
     {

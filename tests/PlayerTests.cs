@@ -39,20 +39,24 @@ public class PlayerTests : SceneTest
         Assert.Equal(new[] { "movement", "jump" }, P<AudioSource>().oneShots.Select(c => c.name).Distinct());
     }
 
+    // Hit in Room2, the player restarts in Room1, which is the active room again.
     [Fact]
     public void EnemyHitsShakeCameraAndAtZeroRestartFull()
     {
         BuildLevel();
-        FlyingEnemy bat = Obj("Bat", new Vector3(0, 1, 0)).AddComponent<FlyingEnemy>();
+        Walk(1, 160);
+        FlyingEnemy bat = Obj("Bat", At).AddComponent<FlyingEnemy>();
         bat.wayPoints = new[] { bat.gameObject };
         bat.spawnedAtStart = true;
-        player.transform.position = bat.transform.position;
         SceneRunner.Step(2);
         Assert.Equal(4, P<HealthManager>().health);
         Assert.True(Level.GameCamera.transform.localPosition != Vector3.zero);
+        Assert.Equal(LayerMask.NameToLayer("ActiveRoom"), Level.Rooms[1].layer);
         SceneRunner.Step(250);
         Assert.Equal(5, P<HealthManager>().health);
         Assert.True(At == new Vector3(-6, 1, 0));
+        Assert.Equal(LayerMask.NameToLayer("ActiveRoom"), Level.Rooms[0].layer);
+        Assert.Equal(LayerMask.NameToLayer("Room"), Level.Rooms[1].layer);
     }
 
     [Fact]
@@ -92,16 +96,20 @@ public class PlayerTests : SceneTest
         Assert.True(P<PlayerUnlocking>().GetDashStatus() && gem == null);
     }
 
-    [Theory, InlineData(1, "Push", "Pull"), InlineData(-1, "Pull", "Push")]
-    public void DragsBoxPushingOrPulling(int x, string on, string off)
+    // Taken at the edge of reach while walking up to it, the box is pushed, then pulled at its offset.
+    [Fact]
+    public void DragsBoxPushingThenPulling()
     {
         BuildLevel();
-        Transform box = Box("Crate", new Vector3(-5, .5f, 0), Vector3.one, false, "Draggable").transform;
+        Transform box = Box("Crate", new Vector3(-8.6f, .5f, 0), Vector3.one, false, "Draggable").transform;
         SceneRunner.SetButton("Action", true);
-        Walk(x, 20);
-        Assert.Equal(-5 + 1.9f * x, box.position.x, 3);
-        Assert.Equal(1, box.position.x - At.x, 3);
-        Assert.True(Anim.GetBool("Dragging") && Anim.GetBool(on) && !Anim.GetBool(off));
+        Walk(-1, 20);
+        Assert.Equal(-1.4f, box.position.x - At.x, 3);
+        Assert.True(Anim.GetBool("Push") && !Anim.GetBool("Pull"));
+        Walk(1, 20);
+        Assert.Equal(-1.4f, box.position.x - At.x, 3);
+        Assert.True(At.x > -6.5f);
+        Assert.True(Anim.GetBool("Dragging") && Anim.GetBool("Pull") && !Anim.GetBool("Push"));
         SceneRunner.SetButton("Action", false);
         SceneRunner.Step();
         Assert.False(Anim.GetBool("Dragging"));
