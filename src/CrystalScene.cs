@@ -93,7 +93,11 @@ public class CrystalScene : MonoBehaviour {
             _UIGemObject.SetActive(true);
             _GridSettings.SetActive(true);
 
-            _mainCamera.transform.position = _mainCamEndPoint;
+            // The end point is only recorded once the cutscene has moved the camera.
+            if (_animationStarted)
+            {
+                _mainCamera.transform.position = _mainCamEndPoint;
+            }
             _anim.SetTrigger("PrisonCutsceneExit");
 
             enabled = false;

@@ -57,6 +57,12 @@ public class GridMultiSelect : MonoBehaviour {
 
         if (!_gridSystem.inGridView() && _roomsAreMoving){
             _roomsAreMoving = false;
+            // Closing the view drops the moving rooms where they are, as a click does.
+            foreach (var movingRoom in _movingRooms){
+                movingRoom.GetComponent<GridSystemRoom>().checkPlaced();
+                movingRoom.GetComponent<GridSystemRoom>().doDortalConnectionCheck();
+            }
+            _movingRooms.Clear();
         }
 
         if (_gridSystem.inGridView() && _playerHasStaff){
@@ -127,6 +133,7 @@ public class GridMultiSelect : MonoBehaviour {
                                      Screen.height - mouseDownLocationUI.y,
                                      Input.mousePosition.x - mouseDownLocationUI.x,
                                      Screen.height - Input.mousePosition.y - (Screen.height - mouseDownLocationUI.y)), normalTexture);
+            Destroy(normalTexture);
         }
         GUI.depth = -2;
         Texture2D debugTexture = new Texture2D(1,1);
@@ -135,6 +142,7 @@ public class GridMultiSelect : MonoBehaviour {
         debugTexture.Apply();
 
         GUI.DrawTexture(_debugRect, debugTexture);
+        Destroy(debugTexture);
     }
 
     void LateUpdate(){
@@ -160,6 +168,7 @@ public class GridMultiSelect : MonoBehaviour {
                 _movingRooms.Clear();
             }
             _wasClick = false;
+            _clickHandled = false;
         }
     }
 

@@ -183,13 +183,18 @@ public class GridRoomManager : MonoBehaviour {
                 _nonePlaced.Add(room);
             }
         }
-		// The layout is redone only on a net size change, so removing one room and adding another
-		// in the same check leaves the old layout in place.
+		// The layout is redone here on a net size change; the cap below lays the rows out again in
+		// any case, so one room placed and another added in one check are laid out too.
 		if (_nonePlacedLastSize != _nonePlaced.Count)
 		{			
 			UpdateNonePlacedRoomsPositions();
 			_nonePlacedLastSize = _nonePlaced.Count;
 		}
+        // A row that lost rooms gets the arrows' cap again: one step back, then one step on.
+        _roomsToSkip--;
+        moveRoomsLeft();
+        _roomsToSkipTop--;
+        moveTopRoomsLeft();
     }
 
     public Vector3 getLeftMost()
@@ -210,12 +215,11 @@ public class GridRoomManager : MonoBehaviour {
             }
         }
 
-        // The skip count is capped at count minus 1, so one room always stays visible. With an
-        // empty row the cap is -1, which no skip counter ever equals, so every room in the row is
-        // hidden.
+        // The skip count is capped at count minus 1, and at 0 for an empty row, so one room always
+        // stays visible.
         if (_roomsToSkip >= count)
         {
-            _roomsToSkip = count - 1;
+            _roomsToSkip = Mathf.Max(count - 1, 0);
         }
         UpdateNonePlacedRoomsPositions();
     }
@@ -245,7 +249,7 @@ public class GridRoomManager : MonoBehaviour {
 
         if (_roomsToSkipTop >= count)
         {
-            _roomsToSkipTop = count - 1;
+            _roomsToSkipTop = Mathf.Max(count - 1, 0);
         }
         UpdateNonePlacedRoomsPositions();
     }

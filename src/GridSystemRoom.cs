@@ -118,10 +118,11 @@ public class GridSystemRoom : MonoBehaviour
 
     /// <summary>
     /// Runs for about half a second of frame time. Each frame the jitter radius shrinks by
-    /// _shakeDecay, so after 0.5 s at 60 fps it falls by about 30 × 0.004 = 0.12. _shake is never
-    /// reset, so every later shake starts weaker.
+    /// _shakeDecay, so after 0.5 s at 60 fps it falls by about 30 × 0.004 = 0.12. _shake is restored
+    /// at the end, so every shake starts alike.
     /// </summary>
     IEnumerator AnimateRoomShake() {
+        float shake = _shake;
         while (_animationShakeCount < 0.5f) {
             transform.position = _savedPosition + Random.insideUnitSphere * _shake;
             _shake -= _shakeDecay;
@@ -130,6 +131,7 @@ public class GridSystemRoom : MonoBehaviour
             yield return 0;
         }
         _animationShakeCount = 0;
+        _shake = shake;
         transform.position = _savedPosition;
     }
 
@@ -168,7 +170,7 @@ public class GridSystemRoom : MonoBehaviour
     }
 
     void OnCollisionExit(Collision c) {
-        if (c.gameObject.tag == "Room" && gameObject.GetComponent<GridSystemRoom>()._roomIsPlaced) {
+        if (c.gameObject.tag == "Room" && c.gameObject.GetComponent<GridSystemRoom>()._roomIsPlaced) {
             _isColliding = false;
         }
     }

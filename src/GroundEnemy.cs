@@ -52,7 +52,7 @@ public class GroundEnemy : EnemyAI {
     protected override void ChasePlayer() {
         // Chases only while inside the span from waypoint 0 to waypoint 1, which needs at least
         // two waypoints with waypoint 0 on the left.
-        if (Between(transform.position.x, wayPoints[0].transform.position.x, wayPoints[1].transform.position.x)){
+        if (wayPoints.Length >= 2 && Between(transform.position.x, wayPoints[0].transform.position.x, wayPoints[1].transform.position.x)){
             Vector3 playerPosXOnly = new Vector3(player.transform.position.x, transform.position.y, transform.position.z);
             transform.position = Vector3.MoveTowards(transform.position, playerPosXOnly, speed * Time.deltaTime);   
         }

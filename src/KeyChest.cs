@@ -37,7 +37,9 @@ public class KeyChest : MonoBehaviour {
     }
 
     void OnTriggerEnter(Collider other) {
-        inChest = true;
+        if(other.tag == "Player") {
+            inChest = true;
+        }
     }
 
     void OnTriggerStay(Collider other) {
@@ -54,6 +56,8 @@ public class KeyChest : MonoBehaviour {
     }
 
     void OnTriggerExit(Collider other) {
-        inChest = false;
+        if(other.tag == "Player") {
+            inChest = false;
+        }
     }
 }

@@ -35,9 +35,8 @@ public class LeverScript : MonoBehaviour {
 	}
 
 	void OnTriggerStay(Collider other) {
-		// Activate is sent on every physics step while the button is held, not just once per
-		// press.
-		if (Input.GetButton ("Action") && other.tag == "Player")
+		// Activate is sent once per press of the button.
+		if (Input.GetButtonDown ("Action") && other.tag == "Player")
 		{
 			foreach (GameObject platform in platforms)
 			{

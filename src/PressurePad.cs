@@ -76,17 +76,13 @@ public class PressurePad : MonoBehaviour
     }
 
     /// <summary>
-    /// Counting is per tag, not per object: two boxes on the pad count once, and the first box
-    /// leaving clears the Draggable tag and can release the pad while the other box still sits on
-    /// it.
+    /// Counting is per object: currentTags holds one tag for each object on the pad, so the pad
+    /// stays down while a second box still sits on it.
     /// </summary>
     void ObjectEntered(GameObject go)
     {
-        if (!currentTags.Contains(go.tag))
-        {
-            totalObjects++;
-            currentTags.Add(go.tag);
-        }
+        totalObjects++;
+        currentTags.Add(go.tag);
     }
 
     void ObjectLeft(GameObject go)

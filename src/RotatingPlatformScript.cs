@@ -33,13 +33,13 @@ public class RotatingPlatformScript : MonoBehaviour {
             // Each activation swings one way and then stops; the next Activate swings back the
             // other way.
             this.transform.localEulerAngles = Vector3.Slerp(this.transform.localEulerAngles, angle, Time.deltaTime * speed);
-            if (this.transform.eulerAngles.z >= maxAngle && direction == true)
+            if (this.transform.localEulerAngles.z >= maxAngle && direction == true)
             {
                 angle = new Vector3(0, 0, startAngle);
                 direction = false;
                 active = false;
             }
-            if (this.transform.eulerAngles.z <= minAngle && direction == false)
+            if (this.transform.localEulerAngles.z <= minAngle && direction == false)
             {
                 angle = new Vector3(0, 0, endAngle);
                 direction = true;

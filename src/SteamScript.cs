@@ -85,7 +85,7 @@ public class SteamScript : MonoBehaviour {
 
     void OnTriggerEnter(Collider other)
     {
-        if(other.gameObject.name == "SteamBox" || other.gameObject.name == "SteamBox(clone)")
+        if(other.gameObject.name == "SteamBox" || other.gameObject.name == "SteamBox(Clone)")
         {
             return;
         }
@@ -157,6 +157,8 @@ public class SteamScript : MonoBehaviour {
 
             // Things it hits
             RaycastHit[] hits = Physics.RaycastAll(dir, Vector3.up, 200);
+            // The hits come in no set order.
+            System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
 
             if (hits.Length != 0)
             {
@@ -181,7 +183,7 @@ public class SteamScript : MonoBehaviour {
                 // If we haven't found a dortal search the active room
                 if (!found)
                 {
-                    RaycastHit[] hits_hidden = Physics.RaycastAll(dir, Vector3.up, 200, LayerMask.NameToLayer("ActiveRoom"));
+                    RaycastHit[] hits_hidden = Physics.RaycastAll(dir, Vector3.up, 200, 1 << LayerMask.NameToLayer("ActiveRoom"));
 
                     foreach (RaycastHit h in hits_hidden)
                     {
@@ -195,7 +197,10 @@ public class SteamScript : MonoBehaviour {
 
                 distance = hit.distance;
                 Debug.Log("I hit: " + hit.collider.gameObject.name);
-                Debug.Log("My parent = " + hit.collider.gameObject.transform.parent.gameObject.name);
+                if (hit.collider.gameObject.transform.parent != null)
+                {
+                    Debug.Log("My parent = " + hit.collider.gameObject.transform.parent.gameObject.name);
+                }
 
                 //manipulate the distance 
                 float offset = 0f;

@@ -133,6 +133,37 @@ public class GridRoomTests : SceneTest
         At(p + V(2, 0), r);
     }
 
+    // Closing the view settles Room1 back onto its dortal, and the next box moves it once.
+    [Fact]
+    public void ClosingTheViewSettlesBoxSelectedRooms()
+    {
+        GameObject r = Open()[0];
+        for (int i = 0; i < 2; i++)
+        {
+            Mouse(V(-5, -10), true);
+            Mouse(V(5, 10), false);
+            Mouse(V(7, 10), false);
+            At(V(2, 0), r);
+            Hold("GridView", 1);
+            SceneRunner.Step();
+            Assert.True(r.transform.position == Vector3.zero && R(r).isConnectedByDortal());
+            Hold("GridView", 1);
+        }
+    }
+
+    // Room1 stands at the drag depth: Room2 touches it while placed and leaves it while not.
+    [Fact]
+    public void ARoomThatLeftAPlacedRoomDropsWhereItIs()
+    {
+        GameObject r = Open()[1];
+        Level.Rooms[0].transform.position = V(0, 0, -10);
+        Mouse(r.transform.position - V(0, .5f), true);
+        Mouse(V(0, -.5f), true, 2);
+        Mouse(V(-117, -80), true, 2);
+        Drag(r, V(-117, 0));
+        At(V(-117, 0), r);
+    }
+
     [Fact]
     public void ARoomTakingTheClickStartsNoBox()
     {
@@ -183,17 +214,22 @@ public class GridRoomTests : SceneTest
     public void PagingTheBottomRowLeavesTheTopRowAndOneRoom()
     {
         GameObject[] rs = Open(3);
-        Drag(rs[2], V(-117, 80));
-        // Two clicks on the bottom row's left arrow.
-        for (int i = 0; i < 2; i++)
+        // A click on the empty top row's left arrow, then, with W0 on the top row, two on the bottom
+        // row's.
+        for (int i = 0; i < 3; i++)
         {
-            SceneRunner.SetMouse(V(96, 81), true);
+            if (i == 1) Drag(rs[2], V(-117, 80));
+            Vector3 arrow = V(96, i > 0 ? 81 : 519);
+            SceneRunner.SetMouse(arrow, true);
             SceneRunner.Step();
-            SceneRunner.SetMouse(V(96, 81), false);
+            SceneRunner.SetMouse(arrow, false);
             SceneRunner.Step();
         }
         At(V(-86, 69, 15), rs[2]);
         Assert.False(rs[3].activeSelf);
         At(V(-86, -73, 15), rs[4]);
+        // Placing the room in view leaves one in the row, which comes into view.
+        Drag(rs[4], V(-117, 0));
+        At(V(-86, -73, 15), rs[3]);
     }
 }

@@ -22,7 +22,7 @@ public class PlatformTests : SceneTest
         BuildLevel();
         Add<LeverScript>(V(-5, 1), out Rec r).reactivate = reactivate;
         Step();
-        Hold("Action", 1);
+        Hold("Action", 3);
         Assert.Equal(1, r.n);
         Step(290);
         Assert.Equal(1, r.n);
@@ -43,13 +43,13 @@ public class PlatformTests : SceneTest
     }
 
     [Fact]
-    public void PadCountsOncePerTag()
+    public void PadCountsEachObject()
     {
         Add<PressurePad>(default, out Rec r);
         GameObject B(string t) => Box(t, V(9, 0), Vector3.one, false, t);
         GameObject u = B("Untagged"), a = B("Draggable"), b = B("Draggable"), e = B("Enemy");
-        GameObject[] moved = { u, a, b, e, a, e };
-        int[] sent = { 0, 1, 1, 1, 1, 2 };
+        GameObject[] moved = { u, a, b, e, a, e, b };
+        int[] sent = { 0, 1, 1, 1, 1, 1, 2 };
         for (int i = 0; i < sent.Length; i++)
         {
             moved[i].transform.position = V(9 - moved[i].transform.position.x, 0);

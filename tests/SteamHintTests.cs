@@ -7,14 +7,17 @@ public class SteamHintTests : SceneTest
 {
     static Vector3 V(float x, float y, float z = 0) => new Vector3(x, y, z);
 
-    // Room one's vent with its steam on a child, a ceiling d above the ray's start.
-    SteamScript Vent(float d, string by = "Fireball")
+    // Room one's vent with its steam on a child, a ceiling d above the ray's start, a roof higher
+    // up that the scene lists first, and room one's dortal at y dortal if given.
+    SteamScript Vent(float d, string by = "Fireball", float dortal = 0)
     {
         BuildLevel();
         GameObject v = Box("SteamVent", V(0, 0.5f), Vector3.one), s = Obj("S", V(0, 0.5f), null, v);
         v.AddComponent<SteamTrigger>();
         s.AddComponent<ParticleSystem>();
-        Box("C", V(0, 2 + d), Vector3.one, false, null, Level.Rooms[0]);
+        Box("Roof", V(0, 150), Vector3.one);
+        if (dortal > 0) Box("D", V(0, dortal), Vector3.one, false, "Dortal", Level.Rooms[0]).AddComponent<Dortal>();
+        Box("C", V(0, 2 + d), Vector3.one);
         SteamScript t = s.AddComponent<SteamScript>();
         Step();
         Box(by, V(0, 0.5f), Vector3.one, true);
@@ -24,10 +27,10 @@ public class SteamHintTests : SceneTest
 
     [Theory]
     [InlineData(2, 4), InlineData(8, 15.5f), InlineData(12, 32), InlineData(18, 46), InlineData(25, 86)]
-    [InlineData(8, 0, "Rock")]
-    public void FireballStartsVentWithColumnUpToWhatLiesAbove(float d, float height, string by = "Fireball")
+    [InlineData(8, 0, "Rock"), InlineData(8, 92, "Fireball", 30)]
+    public void FireballStartsVentWithColumnUpToWhatLiesAbove(float d, float height, string by = "Fireball", float dortal = 0)
     {
-        SteamScript s = Vent(d, by);
+        SteamScript s = Vent(d, by, dortal);
         Assert.Equal(height > 0, s.steamParticles.enableEmission);
         Assert.Equal(height, s.GetComponent<BoxCollider>().size.y);
     }

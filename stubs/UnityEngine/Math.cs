@@ -231,6 +231,7 @@ namespace UnityEngine
         public static float Abs(float f) => Math.Abs(f);
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
         public static float Sqrt(float f) => (float)Math.Sqrt(f);
+        public static int Max(int a, int b) => Math.Max(a, b);
         internal static float Clamp01(float t) => t < 0f ? 0f : t > 1f ? 1f : t;
     }
 }

@@ -76,9 +76,10 @@ namespace UnityEngine
             return hits.Count > 0;
         }
 
+        /// <summary>As in the engine, the hits come in no set order: here, the scene's.</summary>
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance, int layerMask = -1)
         {
-            return Cast(origin, direction, maxDistance, layerMask).ToArray();
+            return Cast(origin, direction, maxDistance, layerMask, false).ToArray();
         }
 
         public static Collider[] OverlapSphere(Vector3 position, float radius)
@@ -91,8 +92,8 @@ namespace UnityEngine
             }).ToArray();
         }
 
-        /// <summary>Hits sorted by distance; colliders the ray starts inside are not hit.</summary>
-        internal static List<RaycastHit> Cast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
+        /// <summary>Hits sorted by distance unless not asked; colliders the ray starts inside are not hit.</summary>
+        internal static List<RaycastHit> Cast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask, bool sorted = true)
         {
             Vector3 d = direction.normalized;
             var hits = new List<RaycastHit>();
@@ -111,7 +112,7 @@ namespace UnityEngine
                     hits.Add(hit);
                 }
             }
-            return hits.OrderBy(h => h.distance).ToList();
+            return sorted ? hits.OrderBy(h => h.distance).ToList() : hits;
         }
 
         static bool Slab(float o, float d, float min, float max, ref float t0, ref float t1)
