@@ -14,7 +14,7 @@ public class Altar : MonoBehaviour
     // Use this for initialization
     void Start () {
         // A radius of 2 sets how close the player must stand to use the altar.
-        sc = gameObject.AddComponent("SphereCollider") as SphereCollider;
+        sc = gameObject.AddComponent<SphereCollider>();
         sc.radius = 2.0f;
         sc.isTrigger = true;
 	}

@@ -8,7 +8,7 @@ public class DashGem : MonoBehaviour {
 	void Start () {
 		// The trigger radius of 1 is the pickup range; the collider is added at runtime, so none
 		// is needed on the prefab.
-		sc = gameObject.AddComponent("SphereCollider") as SphereCollider;
+		sc = gameObject.AddComponent<SphereCollider>();
 		sc.radius = 1.0f;
 		sc.isTrigger = true;
 	}

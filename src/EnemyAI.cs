@@ -162,7 +162,7 @@ public class EnemyAI : MonoBehaviour {
         // drops health and 81 to 90 drops mana.
         int random = Random.Range(1, 100);
 
-        PrefabManager pm = GameObject.Find("PrefabManager").GetComponent(typeof(PrefabManager)) as PrefabManager;
+        PrefabManager pm = GameObject.Find("PrefabManager").GetComponent<PrefabManager>();
 
         // Health is checked first, so the two rates share one roll and add up.
         if (random > 100 - healthPotionDropRate)

@@ -37,7 +37,7 @@ public class FireTrap : MonoBehaviour
 
             GameObject fireBallTemp = Instantiate(fireBallPrefab, spawnPosition, Quaternion.identity) as GameObject;
             fireBallTemp.name = "Fireball";
-            FireballScript fireBallTempScript = fireBallTemp.GetComponent(typeof(FireballScript)) as FireballScript;
+            FireballScript fireBallTempScript = fireBallTemp.GetComponent<FireballScript>();
             fireBallTempScript.playerFriendly = false;
             fireBallTempScript.direction = offsetDirection;
             fireBallTempScript.damage = damage;

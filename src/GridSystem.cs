@@ -87,7 +87,7 @@ public class GridSystem : MonoBehaviour
             GridSystemRoom g = room.AddComponent<GridSystemRoom>();
             g.Init(_roomActive, _roomVisited, _roomNew, _gridMultiSelect);
             g.setGridView(this);
-            room.AddComponent("Rigidbody");
+            room.AddComponent<Rigidbody>();
             room.rigidbody.useGravity = false;
             room.rigidbody.constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionY | RigidbodyConstraints.FreezePositionZ;
             g.setUnlocked(false);

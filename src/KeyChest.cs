@@ -15,7 +15,7 @@ public class KeyChest : MonoBehaviour {
     // Use this for initialization
     void Start() {
         // A trigger sphere of radius 2 defines how close the player must be to use the chest.
-        sc = gameObject.AddComponent("SphereCollider") as SphereCollider;
+        sc = gameObject.AddComponent<SphereCollider>();
         sc.radius = 2.0f;
         sc.isTrigger = true;
     }

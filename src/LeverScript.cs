@@ -12,7 +12,7 @@ public class LeverScript : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		lastPulled = Time.time;
-		sc = gameObject.AddComponent("SphereCollider") as SphereCollider;
+		sc = gameObject.AddComponent<SphereCollider>();
 		sc.radius = 1.0f;
 		sc.isTrigger = true;
 	}

@@ -20,7 +20,7 @@ public class PressurePad : MonoBehaviour
     {
         // The trigger sphere is added at runtime with radius 1; a non-trigger collider on the pad
         // would not fire these callbacks.
-        sc = gameObject.AddComponent("SphereCollider") as SphereCollider;
+        sc = gameObject.AddComponent<SphereCollider>();
         sc.radius = 1f;
         sc.isTrigger = true;
         currentTags = new List<string>();

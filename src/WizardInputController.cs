@@ -41,7 +41,7 @@ public class WizardInputController : MonoBehaviour {
 	}
 	
 	void Awake () {
-		motor = gameObject.GetComponent(typeof(CharacterMotor)) as CharacterMotor;
+		motor = GetComponent<CharacterMotor>();
 	}
 	
 	// Update is called once per frame

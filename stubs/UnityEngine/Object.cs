@@ -217,7 +217,6 @@ namespace UnityEngine
         public Collider collider { get { return gameObject.collider; } }
         public Rigidbody rigidbody { get { return gameObject.rigidbody; } }
         public AudioSource audio { get { return gameObject.audio; } }
-        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
         public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
         public T[] GetComponents<T>() where T : Component { return gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() where T : Component { return gameObject.GetComponentInChildren<T>(); }
