@@ -105,10 +105,10 @@ public class BossAI : MonoBehaviour {
 		// Rotates towards the side of the arena the player is on
 		if (Time.time > rotationTimer) {
 			if (player.transform.position.x <= transform.position.x) {
-				direction = new Vector3 (-1.0f, 0.0f, 0.0f);
+				direction = Vector3.left;
 			}
 			else {
-				direction = new Vector3 (1.0f, 0.0f, 0.0f);
+				direction = Vector3.right;
 			}
 			float step = rotationSpeed * Time.deltaTime;
 			

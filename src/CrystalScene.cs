@@ -42,8 +42,7 @@ public class CrystalScene : MonoBehaviour {
         {
             _anim = gameObject.GetComponentInChildren<Animator>();
             _blackTexture = new Texture2D(1, 1);
-            Color black = new Color(0.0f, 0.0f, 0.0f);
-            _blackTexture.SetPixel(0, 0, black);
+            _blackTexture.SetPixel(0, 0, Color.black);
             _blackTexture.Apply();
 
             _inputController = _player.GetComponent<WizardInputController>();
@@ -75,7 +74,7 @@ public class CrystalScene : MonoBehaviour {
 
         if (_camFadeAlpha <= 0.0f)
         {
-            GUI.color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
+            GUI.color = Color.white;
 
             GUI.Label(new Rect(0, 40, Screen.width, 100), "Press space to skip", topMiddle);
         }

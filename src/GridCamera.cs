@@ -10,8 +10,8 @@ public class GridCamera : MonoBehaviour {
     // out from 20% of the width, at 13.5% and 84.5% of the height.
     private const float ArrowLeftX = 0.1f;
     private const float ArrowRightX = 0.9f;
-    private const float BottomRowY = 0.135f;
-    private const float TopRowY = 0.845f;
+    public const float BottomRowY = 0.135f;
+    public const float TopRowY = 0.845f;
 
     private Light[] _lights;
     private bool[] _lightsWereOn;

@@ -34,7 +34,7 @@ public class GridGLGrid : MonoBehaviour {
         // exists only after Start has run.
         _lineMaterial.SetPass(0);
         GL.Begin(GL.LINES);
-        GL.Color(new Color(0f, 0f, 0f, 1f));
+        GL.Color(Color.black);
 
         for (int i = -_gridWidth; i <= _gridWidth; i++){
             GL.Vertex3(i, _gridHeight, 0);

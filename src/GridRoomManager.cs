@@ -17,7 +17,7 @@ public class GridRoomManager : MonoBehaviour {
     private Vector3 _leftMostTop;
 	private GridSystem _gridSystem;
 	
-	public Vector3 _screenPosition = new Vector3(0, 0, 0);
+	public Vector3 _screenPosition = Vector3.zero;
 
     private int _roomsToSkip;
     private int _roomsToSkipTop;
@@ -47,13 +47,13 @@ public class GridRoomManager : MonoBehaviour {
     public void Init(GameObject[] rooms)
     {
         _rooms = rooms;
-        _screenPosition = new Vector3(Screen.width * 0.2f, Screen.height * 0.135f, 0.0f);
+        _screenPosition = new Vector3(Screen.width * 0.2f, Screen.height * GridCamera.BottomRowY, 0.0f);
         _leftMost = GameObject.Find("GridCamera").GetComponent<Camera>().ScreenToWorldPoint(_screenPosition);
         // The depth is forced to 15 so that every waiting room sits at one fixed plane, whatever
         // depth ScreenToWorldPoint returned.
         _leftMost = new Vector3(_leftMost.x, _leftMost.y, 15.0f);
 
-        _screenPosition = new Vector3(Screen.width * 0.2f, Screen.height * 0.845f, 0.0f);
+        _screenPosition = new Vector3(Screen.width * 0.2f, Screen.height * GridCamera.TopRowY, 0.0f);
         _leftMostTop = GameObject.Find("GridCamera").GetComponent<Camera>().ScreenToWorldPoint(_screenPosition);
         _leftMostTop = new Vector3(_leftMostTop.x, _leftMostTop.y, 15.0f);
 

@@ -227,7 +227,7 @@ public class GridSystemRoom : MonoBehaviour
             // A room shown at reduced scale has its world point divided by orthographicSize / 80.
             // With size 40 this doubles the point.
             if (gameObject.transform.localScale !=
-                new Vector3(1, 1, 1)) {
+                Vector3.one) {
                 curScreenPoint = curScreenPoint / (Camera.main.orthographicSize / 80);
             }
             Vector3 curPosition = curScreenPoint + _offset /
@@ -240,7 +240,7 @@ public class GridSystemRoom : MonoBehaviour
     {
         if (_gridSystem.inGridView() && _playerHasStaff) {
             if (gameObject.transform.localScale !=
-                new Vector3(1, 1, 1)) {
+                Vector3.one) {
                 Vector3 vec3 = new Vector3(
                     Input.mousePosition.x,
                     Input.mousePosition.y, _objectScreenPoint.z);
@@ -435,8 +435,7 @@ public class GridSystemRoom : MonoBehaviour
             _roomIsPlaced = true;
         }
         if (_roomIsPlaced) {
-            gameObject.transform.localScale = new Vector3(1f,
-                                                          1f, 1f);
+            gameObject.transform.localScale = Vector3.one;
         } else {
             gameObject.transform.localScale = new Vector3(
                 _roomNotPlacedSize, _roomNotPlacedSize,

@@ -25,11 +25,11 @@ public class GroundEnemy : EnemyAI {
             // this hierarchy.
             Transform weaponSlot = gameObject.transform.FindChild("Skelle_Walk/Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1/Bip001 Spine2/Bip001 Neck/Bip001 R Clavicle/Bip001 R UpperArm/Bip001 R Forearm/Bip001 R Hand");
             
-            Vector3 offset = new Vector3(0f, 0f, 0f);
+            Vector3 offset = Vector3.zero;
 
-            GameObject newWeapon = (GameObject)Instantiate(giveWeapon, weaponSlot.position + offset, Quaternion.Euler(0,0,0));
+            GameObject newWeapon = (GameObject)Instantiate(giveWeapon, weaponSlot.position + offset, Quaternion.identity);
             newWeapon.transform.parent = weaponSlot;
-            newWeapon.transform.localRotation = Quaternion.Euler(0, 0, 0);
+            newWeapon.transform.localRotation = Quaternion.identity;
         }
     }
 
