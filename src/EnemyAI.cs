@@ -128,13 +128,13 @@ public class EnemyAI : MonoBehaviour {
                 else {
                     // With a death replacement set, the replacement plays the death animation,
                     // lowered by half the collider height to sit on the ground.
-                    GameObject pullSegment = (GameObject)Instantiate(spawnAtDeath);
+                    GameObject deathReplacement = (GameObject)Instantiate(spawnAtDeath);
                     Vector3 newPos = gameObject.transform.position;
                     newPos.y -= gameObject.collider.bounds.size.y* .5f;
-                    pullSegment.transform.position = newPos;
-                    pullSegment.transform.rotation = gameObject.transform.rotation;
+                    deathReplacement.transform.position = newPos;
+                    deathReplacement.transform.rotation = gameObject.transform.rotation;
 
-                    pullSegment.GetComponent<Animator>().SetTrigger("Death");
+                    deathReplacement.GetComponent<Animator>().SetTrigger("Death");
 
                     Destroy(gameObject);
                 }

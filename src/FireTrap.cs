@@ -35,12 +35,12 @@ public class FireTrap : MonoBehaviour
             // Spawns half a unit to the firing side so the fireball starts clear of the trap.
             Vector3 spawnPosition = transform.position + offsetDirection*0.5f;
 
-            GameObject fireBallTemp = Instantiate(fireBallPrefab, spawnPosition, Quaternion.identity) as GameObject;
-            fireBallTemp.name = "Fireball";
-            FireballScript fireBallTempScript = fireBallTemp.GetComponent<FireballScript>();
-            fireBallTempScript.playerFriendly = false;
-            fireBallTempScript.direction = offsetDirection;
-            fireBallTempScript.damage = damage;
+            GameObject fireBall = Instantiate(fireBallPrefab, spawnPosition, Quaternion.identity) as GameObject;
+            fireBall.name = "Fireball";
+            FireballScript fireBallScript = fireBall.GetComponent<FireballScript>();
+            fireBallScript.playerFriendly = false;
+            fireBallScript.direction = offsetDirection;
+            fireBallScript.damage = damage;
 
             timer = Time.time + RESET_TIME;
         }

@@ -80,7 +80,7 @@ public class GridMultiSelect : MonoBehaviour {
                 // The rect is in GUI space, with y measured from the top. Width and height go
                 // negative when the drag runs left or up. For example, with down at (100,500), up
                 // at (50,300) and a screen height of 600, this gives Rect(100,100,-50,200).
-                Rect rect1 = new Rect(mouseDownLocationUI.x,
+                Rect selectionRect = new Rect(mouseDownLocationUI.x,
                                      Screen.height - mouseDownLocationUI.y,
                                      mouseUpLocationUI.x - mouseDownLocationUI.x,
                                      Screen.height - mouseUpLocationUI.y - (Screen.height - mouseDownLocationUI.y));
@@ -89,9 +89,9 @@ public class GridMultiSelect : MonoBehaviour {
 
                 foreach (var room in _rooms){
                     if (room.GetComponent<GridSystemRoom>().isRoomPlaced() && room.GetComponent<GridSystemRoom>().isUnlocked()){
-                        Bounds move1 = room.GetComponent<GridSystemRoom>().FindBounds();
-                        Rect rect2 = BoundsToScreenRect(move1);
-                        if (Intersect(rect1, rect2)){                            
+                        Bounds roomBounds = room.GetComponent<GridSystemRoom>().FindBounds();
+                        Rect roomRect = BoundsToScreenRect(roomBounds);
+                        if (Intersect(selectionRect, roomRect)){                            
                             _movingRooms.Add(room);
                             room.GetComponent<GridSystemRoom>().DisconnectDortals();
                         }
@@ -109,13 +109,13 @@ public class GridMultiSelect : MonoBehaviour {
         if (_roomsAreMoving){
             Vector3 currentMouse = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
-            Vector3 move1 = currentMouse - _lastMousePosition;
+            Vector3 mouseDelta = currentMouse - _lastMousePosition;
 
             foreach (var movingRoom in _movingRooms){
                 // Z is dropped so rooms keep their depth. The bounds move by the same delta to
                 // stay in step with the transform.
-                movingRoom.transform.position += new Vector3(move1.x, move1.y, 0);
-                movingRoom.GetComponent<GridSystemRoom>().offsetBounds(new Vector3(move1.x, move1.y, 0));
+                movingRoom.transform.position += new Vector3(mouseDelta.x, mouseDelta.y, 0);
+                movingRoom.GetComponent<GridSystemRoom>().offsetBounds(new Vector3(mouseDelta.x, mouseDelta.y, 0));
             }
             _lastMousePosition = currentMouse;
         }
@@ -125,8 +125,8 @@ public class GridMultiSelect : MonoBehaviour {
         if (_performingMultiSelect && _gridSystem.inGridView()){
             GUI.depth = -2;
             Texture2D normalTexture = new Texture2D(1, 1);
-            Color myGreen = new Color(0.333f, 0.298f, 0.258f, 0.5f);
-            normalTexture.SetPixel(0, 0, myGreen);
+            Color boxColor = new Color(0.333f, 0.298f, 0.258f, 0.5f);
+            normalTexture.SetPixel(0, 0, boxColor);
             normalTexture.Apply();
 
             GUI.DrawTexture(new Rect(mouseDownLocationUI.x,

@@ -93,11 +93,11 @@ public class GridRoomManager : MonoBehaviour {
     /// </summary>
     public void UpdateNonePlacedRoomsPositions()
     {
-        float jumpDistanceL = 0.0f;
-        float jumpDistanceR = 0.0f;
+        float topOffset = 0.0f;
+        float bottomOffset = 0.0f;
 
-        float bottomDistanceL = 0.0f;
-        float topDistanceR = 0.0f;
+        float bottomWidth = 0.0f;
+        float topWidth = 0.0f;
 
         int skip = 0;
         int skipTop = 0;
@@ -114,15 +114,15 @@ public class GridRoomManager : MonoBehaviour {
                     skipTop++;
                     continue;
                 }
-                if (topDistanceR < _maxDisplayRooms * 0.6f)
+                if (topWidth < _maxDisplayRooms * 0.6f)
                 {
                     room.SetActive(true);
-                    room.transform.position = _leftMostTop + new Vector3(jumpDistanceL, 0.0f, 0.0f);
+                    room.transform.position = _leftMostTop + new Vector3(topOffset, 0.0f, 0.0f);
                     float size = room.GetComponent<GridSystemRoom>()._roomNotPlacedSize;
                     room.transform.localScale = new Vector3(size, size, size);
-                    jumpDistanceL += _jumpDistance;
+                    topOffset += _jumpDistance;
 
-                    topDistanceR += _jumpDistance + room.GetComponent<GridSystemRoom>().getBounds().size.x;
+                    topWidth += _jumpDistance + room.GetComponent<GridSystemRoom>().getBounds().size.x;
                 }
                 else
                 {
@@ -136,16 +136,16 @@ public class GridRoomManager : MonoBehaviour {
                 skip++;
                 continue;
             }
-            if (bottomDistanceL < _maxDisplayRooms * 0.6f)
+            if (bottomWidth < _maxDisplayRooms * 0.6f)
             {
                 room.SetActive(true);
 
-                room.transform.position = _leftMost + new Vector3(jumpDistanceR, 0.0f, 0.0f);
+                room.transform.position = _leftMost + new Vector3(bottomOffset, 0.0f, 0.0f);
                 float size = room.GetComponent<GridSystemRoom>()._roomNotPlacedSize;
                 room.transform.localScale = new Vector3(size, size, size);
-                jumpDistanceR += _jumpDistance;
+                bottomOffset += _jumpDistance;
 
-                bottomDistanceL += _jumpDistance + room.GetComponent<GridSystemRoom>().getBounds().size.x;
+                bottomWidth += _jumpDistance + room.GetComponent<GridSystemRoom>().getBounds().size.x;
 
             }
             else

@@ -76,8 +76,8 @@ public class GridSystem : MonoBehaviour
 
         _player = GameObject.FindGameObjectWithTag("Player");
 
-        GameObject multiSelectO = new GameObject();
-        _gridMultiSelect = multiSelectO.AddComponent<GridMultiSelect>();
+        GameObject multiSelectObject = new GameObject();
+        _gridMultiSelect = multiSelectObject.AddComponent<GridMultiSelect>();
         _gridMultiSelect.Init(this);
 
         // Every room gets a frozen, gravity-free Rigidbody and starts locked. The arrays applied

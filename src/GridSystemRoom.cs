@@ -206,15 +206,15 @@ public class GridSystemRoom : MonoBehaviour
     void OnMouseDrag()
     {
         if (_gridSystem.inGridView() && _playerHasStaff) {
-            Vector3 vec3 = new Vector3(
+            Vector3 mousePoint = new Vector3(
                 Input.mousePosition.x,
                 Input.mousePosition.y, _objectScreenPoint.z);
             // Placed only while the cursor is in the middle half of the screen height, for example
             // between 270 and 810 on a 1080 px screen. Above 75% the room counts as placed at the
             // top instead.
-            _roomIsPlaced = vec3.y > Screen.height * 0.25f &&
-                            vec3.y < Screen.height * 0.75f;
-            _roomIsPlacedAtTop = vec3.y > Screen.height * 0.75f;
+            _roomIsPlaced = mousePoint.y > Screen.height * 0.25f &&
+                            mousePoint.y < Screen.height * 0.75f;
+            _roomIsPlacedAtTop = mousePoint.y > Screen.height * 0.75f;
 
             // While colliding, the last position free of overlap is kept so OnMouseUp can fall
             // back to it.
@@ -222,15 +222,15 @@ public class GridSystemRoom : MonoBehaviour
                 _previousPosition = gameObject.transform.position;
             }
 
-            Vector3 curScreenPoint =
-                Camera.main.ScreenToWorldPoint(vec3);
+            Vector3 curWorldPoint =
+                Camera.main.ScreenToWorldPoint(mousePoint);
             // A room shown at reduced scale has its world point divided by orthographicSize / 80.
             // With size 40 this doubles the point.
             if (gameObject.transform.localScale !=
                 Vector3.one) {
-                curScreenPoint = curScreenPoint / (Camera.main.orthographicSize / 80);
+                curWorldPoint = curWorldPoint / (Camera.main.orthographicSize / 80);
             }
-            Vector3 curPosition = curScreenPoint + _offset /
+            Vector3 curPosition = curWorldPoint + _offset /
                                   Camera.main.orthographicSize;
             gameObject.transform.position = curPosition;
         }
@@ -241,12 +241,12 @@ public class GridSystemRoom : MonoBehaviour
         if (_gridSystem.inGridView() && _playerHasStaff) {
             if (gameObject.transform.localScale !=
                 Vector3.one) {
-                Vector3 vec3 = new Vector3(
+                Vector3 mousePoint = new Vector3(
                     Input.mousePosition.x,
                     Input.mousePosition.y, _objectScreenPoint.z);
-                Vector3 curScreenPoint =
-                    Camera.main.ScreenToWorldPoint(vec3);
-                Vector3 curPosition = curScreenPoint + _offset /
+                Vector3 curWorldPoint =
+                    Camera.main.ScreenToWorldPoint(mousePoint);
+                Vector3 curPosition = curWorldPoint + _offset /
                                       Camera.main.orthographicSize;
                 gameObject.transform.position = curPosition;
             }
@@ -447,8 +447,8 @@ public class GridSystemRoom : MonoBehaviour
     }
 
     public void DisconnectDortals() {
-        Dortal[] _dortals = GetComponentsInChildren<Dortal>();
-        foreach (Dortal dortal in _dortals) {
+        Dortal[] dortals = GetComponentsInChildren<Dortal>();
+        foreach (Dortal dortal in dortals) {
             dortal.CloseConnection(true);
         }
     }
@@ -458,29 +458,29 @@ public class GridSystemRoom : MonoBehaviour
     /// room. It closes the gap, minus one unit toward each SpawnPoint found under the partner.
     /// </summary>
     public void doDortalConnectionCheck() {
-        Dortal[] _dortals = GetComponentsInChildren<Dortal>();
-        float _closestDist = float.MaxValue;
-        Dortal _closestDortal = null;
+        Dortal[] dortals = GetComponentsInChildren<Dortal>();
+        float closestDist = float.MaxValue;
+        Dortal closestDortal = null;
 
-        foreach (Dortal dortal in _dortals) {
+        foreach (Dortal dortal in dortals) {
             bool isPortalled = dortal.checkConnections();
 
             if (isPortalled && dortal.getConnection()) {
-                float tempDist = (dortal.getConnectedDortalPos() - (dortal.gameObject.transform.position)).magnitude;
-                if (tempDist < _closestDist) {
-                    _closestDortal = dortal;
-                    _closestDist = tempDist;
+                float dist = (dortal.getConnectedDortalPos() - (dortal.gameObject.transform.position)).magnitude;
+                if (dist < closestDist) {
+                    closestDortal = dortal;
+                    closestDist = dist;
                 }
             }
         }
 
-        if (_closestDortal != null) {
-            Vector3 portalDistance = (_closestDortal.getConnectedDortalPos() -
-     (_closestDortal.gameObject.transform.position));
-            Transform[] _spawnPoint = _closestDortal.getDortal().GetComponentsInChildren<Transform>();
-            foreach (Transform thatTrans in _spawnPoint) {
+        if (closestDortal != null) {
+            Vector3 portalDistance = (closestDortal.getConnectedDortalPos() -
+     (closestDortal.gameObject.transform.position));
+            Transform[] partnerTransforms = closestDortal.getDortal().GetComponentsInChildren<Transform>();
+            foreach (Transform thatTrans in partnerTransforms) {
                 if (thatTrans.tag == "SpawnPoint") {
-                    portalDistance -= (_closestDortal.gameObject.transform.position -
+                    portalDistance -= (closestDortal.gameObject.transform.position -
      thatTrans.position).normalized;
                 }
             }

@@ -5,7 +5,7 @@ public class KeyChest : MonoBehaviour {
     public GameObject[] _roomsToUnlock;
     public GameObject _chestOpenParticles;
     public bool _requiredRedStaff;
-    private int ChargeLevel;
+    private int chargeLevel;
     private bool inChest;
     private bool unlocked = false;
 
@@ -43,10 +43,10 @@ public class KeyChest : MonoBehaviour {
     }
 
     void OnTriggerStay(Collider other) {
-        ChargeLevel = GameObject.Find("Player").GetComponent<PlayerUnlocking>().GetStaffCharge();
+        chargeLevel = GameObject.Find("Player").GetComponent<PlayerUnlocking>().GetStaffCharge();
         // A charge of 0 or more is enough. Clearing the flag keeps the rooms from being unlocked
         // again each step.
-        if(ChargeLevel >= 0 && unlocked) {
+        if(chargeLevel >= 0 && unlocked) {
             foreach(GameObject o in _roomsToUnlock) {
                 o.GetComponent<GridSystemRoom>().setUnlocked(true);
                 print("Unlocked");

@@ -143,20 +143,20 @@ public class SteamScript : MonoBehaviour {
         }
     }
 
-    public void ActivateSteam(bool orginal)
+    public void ActivateSteam(bool original)
     {
-        if (orginal == true)
+        if (original == true)
         {
-            Vector3 dir = this.transform.position;
+            Vector3 origin = this.transform.position;
             if (this.transform.parent != null)
             {
                 // Starts the upward ray from the top of the parent's collider so the parent itself
                 // is not counted as a hit.
-                dir.y = dir.y + this.transform.parent.collider.bounds.size.y;
+                origin.y = origin.y + this.transform.parent.collider.bounds.size.y;
             }
 
             // Things it hits
-            RaycastHit[] hits = Physics.RaycastAll(dir, Vector3.up, 200);
+            RaycastHit[] hits = Physics.RaycastAll(origin, Vector3.up, 200);
             // The hits come in no set order.
             System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
 
@@ -183,9 +183,9 @@ public class SteamScript : MonoBehaviour {
                 // If we haven't found a dortal search the active room
                 if (!found)
                 {
-                    RaycastHit[] hits_hidden = Physics.RaycastAll(dir, Vector3.up, 200, 1 << LayerMask.NameToLayer("ActiveRoom"));
+                    RaycastHit[] activeRoomHits = Physics.RaycastAll(origin, Vector3.up, 200, 1 << LayerMask.NameToLayer("ActiveRoom"));
 
-                    foreach (RaycastHit h in hits_hidden)
+                    foreach (RaycastHit h in activeRoomHits)
                     {
                         if (h.distance > hit.distance && h.collider.tag == "Dortal")
                         {
@@ -239,7 +239,7 @@ public class SteamScript : MonoBehaviour {
             }
         }
 
-        // Emission turns on even when nothing was hit or orginal is false.
+        // Emission turns on even when nothing was hit or original is false.
         steamParticles.enableEmission = true;
 
     }

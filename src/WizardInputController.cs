@@ -20,7 +20,7 @@ public class WizardInputController : MonoBehaviour {
     private Vector3 currentFacing = Vector3.zero;
 
 	float _footstepCooldown = 0f;
-	float _footsteapDelay = 0.25f;
+	float _footstepDelay = 0.25f;
 
 	/// <summary>
 	/// Caches the starting depth; Update pins z to it every frame so the wizard stays on one plane.
@@ -70,7 +70,7 @@ public class WizardInputController : MonoBehaviour {
             audioScript.PlaySound("movement");
             // With a delay of 0.25 the step sound repeats at most four times a second while
             // grounded and moving.
-            _footstepCooldown = _footsteapDelay;
+            _footstepCooldown = _footstepDelay;
         }
         else
         {
@@ -82,11 +82,11 @@ public class WizardInputController : MonoBehaviour {
         if (anim.GetBool("Dragging"))
         {
             autoRotate = false;
-            float box_dir = playerDraggable.getDirectionToDraggable().x;
+            float boxDirection = playerDraggable.getDirectionToDraggable().x;
 
             // A zero input counts as the "not left" branch, so standing still beside a box still
             // sets one of Push or Pull.
-            if (box_dir < 0)
+            if (boxDirection < 0)
             {
                 if (directionVector.x < 0)
                 {
