@@ -199,20 +199,13 @@ public class GridMultiSelect : MonoBehaviour {
     /// For example, x=100 with width=-50 becomes x=50 with width=50.
     /// </summary>
     public static void FlipNegative(ref Rect r){
-        float temp;
         if (r.width < 0f){
-            float mTemp = r.x;
-
-            r.width = temp = (r.width * -1);
-
-            r.x = mTemp - temp;
+            r.x += r.width;
+            r.width = -r.width;
         }
         if (r.height < 0f) {
-            float mTemp = r.y;
-
-            r.height = temp = (r.height * -1);
-
-            r.y = mTemp - temp;
+            r.y += r.height;
+            r.height = -r.height;
         }
     }
 

@@ -167,8 +167,7 @@ public class GridRoomManager : MonoBehaviour {
 			{
                 // A room that was placed is moved to depth 2, away from the waiting plane at depth
                 // 15, and is flagged for placement verification.
-                Vector3 vec = new Vector3(((GameObject)_nonePlaced[i]).transform.position.x, ((GameObject)_nonePlaced[i]).transform.position.y, 2.0f);
-				((GameObject)_nonePlaced[i]).transform.position = vec;
+				((GameObject)_nonePlaced[i]).transform.position = new Vector3(((GameObject)_nonePlaced[i]).transform.position.x, ((GameObject)_nonePlaced[i]).transform.position.y, 2.0f);
 				((GameObject)_nonePlaced[i]).GetComponent<GridSystemRoom>().setNeedsPlacementVerification(true);			
 				_nonePlaced.RemoveAt(i);
 				i--;

@@ -24,10 +24,8 @@ public class GroundEnemy : EnemyAI {
             // The weapon is parented to the right hand bone by this path, so the model must keep
             // this hierarchy.
             Transform weaponSlot = gameObject.transform.FindChild("Skelle_Walk/Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1/Bip001 Spine2/Bip001 Neck/Bip001 R Clavicle/Bip001 R UpperArm/Bip001 R Forearm/Bip001 R Hand");
-            
-            Vector3 offset = Vector3.zero;
 
-            GameObject newWeapon = (GameObject)Instantiate(giveWeapon, weaponSlot.position + offset, Quaternion.identity);
+            GameObject newWeapon = (GameObject)Instantiate(giveWeapon, weaponSlot.position, Quaternion.identity);
             newWeapon.transform.parent = weaponSlot;
             newWeapon.transform.localRotation = Quaternion.identity;
         }

@@ -14,7 +14,6 @@ public class PlayerMarker : MonoBehaviour
 	void Update () 
     {
         // Keeps the marker 5 units toward the camera side of the player on z so it draws in front.
-        Vector3 pos = Player.transform.position + new Vector3(0f, 0f, -5f);
-        transform.position = pos;
+        transform.position = Player.transform.position + new Vector3(0f, 0f, -5f);
 	}
 }
