@@ -108,4 +108,29 @@ public class EnemyTests : SceneTest
         Assert.True(r.transform.position == at + Vector3.down / 2);
         Assert.True(r.GetComponent<Animator>().GetBool("Death"));
     }
+
+    float Pace(Transform t)
+    {
+        float x = t.position.x;
+        SceneRunner.Step();
+        return t.position.x - x;
+    }
+
+    [Fact]
+    public void HitEnemySlowedForSlowDuration()
+    {
+        GameObject e = Box("Skeleton", new Vector3(100, 50, 0), Vector3.one);
+        e.AddComponent<Animator>();
+        GroundEnemy g = e.AddComponent<GroundEnemy>();
+        g.wayPoints = new[] { Obj("A", e.transform.position), Obj("B", new Vector3(200, 50, 0)) };
+        g.spawnedAtStart = true;
+        g.health = 3;
+        g.slowDuration = 2;
+        SceneRunner.Step(2);
+        Box("Bolt", e.transform.position, Vector3.one, true, "DamagingSpell");
+        SceneRunner.Step(90);
+        Assert.Equal(g.slowedSpeed / 60, Pace(e.transform), 4);
+        SceneRunner.Step(60);
+        Assert.Equal(g.defaultSpeed / 60, Pace(e.transform), 4);
+    }
 }

@@ -35,7 +35,12 @@ public class GridRoomTests : SceneTest
 
     static void Mouse(Vector3 world, bool held, int frames = 1)
     {
-        SceneRunner.SetMouse(Camera.main.WorldToScreenPoint(world), held);
+        MouseAt(Camera.main.WorldToScreenPoint(world), held, frames);
+    }
+
+    static void MouseAt(Vector3 screen, bool held, int frames = 1)
+    {
+        SceneRunner.SetMouse(screen, held);
         SceneRunner.Step(frames);
     }
 
@@ -231,5 +236,53 @@ public class GridRoomTests : SceneTest
         // Placing the room in view leaves one in the row, which comes into view.
         Drag(rs[4], V(-117, 0));
         At(V(-86, -73, 15), rs[3]);
+    }
+
+    [Fact]
+    public void RoomDroppedOntoPlacedRoomEndsBackAtItsDepth()
+    {
+        BuildLevel();
+        GameObject.Find("Staff").transform.position = player.transform.position;
+        Hold("GridView", 1);
+        // Room one stands at the drag depth, so room two collides while dragged over it.
+        Level.Rooms[0].transform.position = new Vector3(0, 0, -10);
+        MouseAt(new Vector3(510, 299, 0), true);
+        MouseAt(new Vector3(450, 299, 0), true, 2);
+        MouseAt(new Vector3(450, 299, 0), false, 2);
+        Assert.True(Level.Rooms[1].transform.position == new Vector3(20, 0, 0));
+    }
+
+    [Fact]
+    public void RoomClickedInPlayStillGrowsOnHover()
+    {
+        BuildLevel();
+        Transform room = Level.Rooms[1].transform;
+        // Past the staff to the doorway, where the camera shows room two.
+        SceneRunner.SetAxis("Horizontal", 1);
+        SceneRunner.Step(140);
+        SceneRunner.SetAxis("Horizontal", 0);
+        SceneRunner.Step(60);
+        Vector3 at = Level.GameCamera.WorldToScreenPoint(new Vector3(15, -.5f, 0));
+        MouseAt(at, true);
+        MouseAt(at, false);
+        // A chest that lists room two takes it out of its place.
+        KeyChest chest = Obj("Chest", player.transform.position).AddComponent<KeyChest>();
+        chest._roomsToUnlock = new[] { room.gameObject };
+        chest._chestOpenParticles = SceneRunner.Prefab(new GameObject());
+        SceneRunner.Step();
+        SceneRunner.SetKey(KeyCode.E, true);
+        SceneRunner.Step(2);
+        Hold("GridView", 1);
+        MouseAt(Level.GridCamera.WorldToScreenPoint(room.position - new Vector3(0, .1f, 0)), false, 30);
+        Assert.True(room.localScale.x > .4f);
+    }
+
+    [Fact]
+    public void RoomBoundsCoverJustRenderedParts()
+    {
+        Level.Build();
+        Level.Rooms[1].transform.position = new Vector3(100, 0, 0);
+        SceneRunner.Step(2);
+        Assert.Equal(89.5f, Level.Rooms[1].GetComponent<GridSystemRoom>().getBounds().min.x, 3);
     }
 }

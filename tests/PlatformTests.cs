@@ -83,4 +83,19 @@ public class PlatformTests : SceneTest
             Assert.Equal(z[i], g.transform.eulerAngles.z, 0.5f);
         }
     }
+
+    [Fact]
+    public void BackPlatformWaitsPushCooldownAtEachEnd()
+    {
+        Transform p = PlayerTests.Lift(Vector3.zero, Vector3.right).transform.FindChild("Platform");
+        foreach (int n in new[] { 30, 20 })
+        {
+            SceneRunner.Step(n);
+            float x = p.position.x;
+            SceneRunner.Step(115);
+            Assert.Equal(x, p.position.x);
+            SceneRunner.Step(10);
+            Assert.NotEqual(x, p.position.x);
+        }
+    }
 }
