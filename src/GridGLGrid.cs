@@ -7,10 +7,6 @@ public class GridGLGrid : MonoBehaviour {
     private int _gridWidth;
     private int _gridHeight;
 
-    public GridGLGrid() {
-
-    }
-
     public void Init(int gridWidth, int gridHeight){
         _gridWidth = gridWidth;
         _gridHeight = gridHeight;

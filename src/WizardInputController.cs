@@ -144,7 +144,7 @@ public class WizardInputController : MonoBehaviour {
         {
             // Slerp with a factor of 5 times deltaTime eases the facing toward the input instead
             // of snapping.
-            currentFacing = Vector3.Slerp(currentFacing, directionVector, ((5 * Time.deltaTime)));
+            currentFacing = Vector3.Slerp(currentFacing, directionVector, 5 * Time.deltaTime);
             transform.rotation = Quaternion.LookRotation(currentFacing, Vector3.up);
         }
 
